@@ -1,0 +1,131 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+
+//ON CLICK:
+// -Store initial point (dragged from circle center to circumference)
+// -Add new domino
+// -Move domino to point and rotate towards center
+// -Add new dominoes in circlular spacing
+//  -Wrap dominoes along circle shape
+
+
+//ON UP:
+// -Release dominoes (by making them non-kinematic)
+
+public class CircleCreator : BaseCreator
+{
+    LineRenderer lineRenderer;
+    List<GameObject> dominoes;
+    Vector3 startPosition;
+    Vector3 endPosition;
+    int updateCount;
+
+
+    void Start()
+    {
+        Debug.Log("LineCreator:Start()");
+        lineRenderer = GameObject.Find("Line Renderer").GetComponent<LineRenderer>();
+        dominoes = new List<GameObject>();
+    }
+
+    void Update()
+    {
+    }
+
+    /// <summary>
+    /// Start is called by hand because this class is not a MonoBehaviour, so Unity never calls it.
+    /// </summary>
+    public override void Begin()
+    {
+        Start();
+        startPosition = DominoManager.CastRay(Input.mousePosition);
+        AddDomino(startPosition);
+    }
+
+    public override void Move()
+    {
+        //Update at an interval instead, to provide better visual.
+        if(updateCount >= 3)
+        {
+            Vector3 newPosition = DominoManager.CastRay(Input.mousePosition);
+            lineRenderer.SetPositions(new Vector3[] { startPosition, newPosition });
+
+            // The press point is the first sample and the current point the second; their distance
+            // is the radius.
+            float radius = Vector3.Distance(startPosition, newPosition);
+
+            //Circumference = PI * d;
+            int count = (int)(Mathf.PI * 2 * radius / DominoManager.dominoDistance) + 1;
+            Debug.Log(string.Format("Count: {0}", count));
+
+            if (count > dominoes.Count)
+            {
+                // Grow or shrink the list to exactly count, reusing existing dominoes so they are
+                // not all recreated each update.
+                while (dominoes.Count != count)
+                {
+                    AddDomino(Vector3.zero);
+                }
+            }
+
+            if (count < dominoes.Count)
+            {
+                while (dominoes.Count != count)
+                {
+                    RemoveDomino();
+                }
+            }
+
+            float angle = 360f / dominoes.Count;
+            for (int i = 0; i < dominoes.Count; i++)
+            {
+                // The circle is centred on the current cursor point, not the press point.
+                float x = Mathf.Cos( Mathf.Deg2Rad * angle * i) * radius + newPosition.x;
+                float z = Mathf.Sin(Mathf.Deg2Rad * angle * i) * radius + newPosition.z;
+
+                dominoes[i].transform.position = new Vector3(x, DominoManager.dominoY, z);
+                dominoes[i].transform.eulerAngles = new Vector3(0, -angle * i, 0);
+            }
+
+            updateCount = 0;
+        }
+        updateCount++;
+    }
+
+    public override void End()
+    {
+        // Collapse the preview line to a point so it no longer shows.
+        lineRenderer.SetPositions(new Vector3[] { Vector3.zero, Vector3.zero });
+        foreach(GameObject x in dominoes)
+        {
+            // Save before releasing physics so undo restores the placed pose, not a fallen one.
+            x.GetComponent<DominoScript>().SaveState();
+            x.GetComponent<Rigidbody>().isKinematic = false;
+        }
+
+        StateManager.AddState(State.StateType.Add, dominoes);
+    }
+
+    void AddDomino(Vector3 point)
+    {
+        GameObject domino = (GameObject)GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/Domino"), point, Quaternion.identity);
+        domino.transform.parent = GameObject.Find("Dominoes").transform;
+        // Kinematic while dragging so the preview dominoes do not fall or push each other.
+        domino.GetComponent<Rigidbody>().isKinematic = true;
+        dominoes.Add(domino);
+    }
+
+    void RemoveDomino()
+    {
+        GameObject domino = dominoes[dominoes.Count - 1];
+        dominoes.RemoveAt(dominoes.Count - 1);
+        GameObject.Destroy(domino);
+    }
+
+    void AdjustPositions()
+    {
+
+    }
+
+}

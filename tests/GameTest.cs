@@ -1,0 +1,69 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Each test plays the game through host/'s scene and input, over a fresh data folder, with no
+/// server unless the test starts one.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+    protected string data = Directory.CreateTempSubdirectory().FullName;
+
+    protected GameTest()
+    {
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", data);
+        // A closed port on this machine: every request fails at once.
+        HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:9");
+        Start();
+    }
+
+    /// <summary>
+    /// A start of the game as a new process would make it: its statics back to their first values,
+    /// then the scene, and its first frame.
+    /// </summary>
+    protected void Start()
+    {
+        foreach (Type type in typeof(DominoManager).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition))
+        {
+            foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Where(f => !f.IsLiteral && !f.IsInitOnly))
+            {
+                f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+            }
+            type.TypeInitializer?.Invoke(null, null);
+        }
+        Scene.Build();
+        Play("frames 1");
+    }
+
+    protected static void Play(params string[] commands)
+    {
+        foreach (string command in commands)
+        {
+            Commands.Run(command);
+        }
+    }
+
+    protected static DominoManager dm
+    {
+        get { return DominoManager.dm; }
+    }
+
+    protected static Transform[] Dominoes()
+    {
+        return dm.dominoesObject.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).ToArray();
+    }
+
+    public void Dispose()
+    {
+        UnityPurchasing.standInPays = false;
+    }
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+using Xunit;
+
+public class StartTests : GameTest
+{
+    [Fact]
+    public void AfterFiveSecondsTheSplashIsGoneAndANewCreationWaitsWithSingleAndColourEight()
+    {
+        Play("frames 310");
+        DialogManager dialogs = dm.uiManager.dialogManager;
+        Assert.False(dialogs.splashDialog.activeSelf);
+        Assert.Equal("Creation: New creation, Dominoes: 0", dm.uiManager.infoText.text);
+        Assert.Equal(Enums.Tools.Single, dm.GetTool());
+        Assert.Equal(1f, dm.uiManager.toolImages[2].color.a);
+        Assert.Equal(dm.uiManager.cm.dominoMaterials[7].color, dm.uiManager.cm.colorImage.color);
+    }
+}

@@ -51,8 +51,8 @@ public static class Scene
         // Above the small table, looking down at its centre from the middle of the screen.
         GameObject cameraObject = new GameObject("Main Camera");
         Camera.main = cameraObject.AddComponent<Camera>();
-        cameraObject.transform.position = new Vector3(0, 1, -1);
-        cameraObject.transform.eulerAngles = new Vector3(45, 0, 0);
+        cameraObject.transform.position = new Vector3(0, 0.6f, -1.03923f);
+        cameraObject.transform.eulerAngles = new Vector3(30, 0, 0);
         cameraObject.AddComponent<SimpleCameraController>();
         cameraObject.AddComponent<CameraCapture>().screenshotKey = KeyCode.P;
         dm.thumbnailCamera = new GameObject("Thumbnail Camera");

@@ -80,9 +80,9 @@ public class CircleCreator : BaseCreator
             float angle = 360f / dominoes.Count;
             for (int i = 0; i < dominoes.Count; i++)
             {
-                // The circle is centred on the current cursor point, not the press point.
-                float x = Mathf.Cos( Mathf.Deg2Rad * angle * i) * radius + newPosition.x;
-                float z = Mathf.Sin(Mathf.Deg2Rad * angle * i) * radius + newPosition.z;
+                // The circle is centred on the press point.
+                float x = Mathf.Cos( Mathf.Deg2Rad * angle * i) * radius + startPosition.x;
+                float z = Mathf.Sin(Mathf.Deg2Rad * angle * i) * radius + startPosition.z;
 
                 dominoes[i].transform.position = new Vector3(x, DominoManager.dominoY, z);
                 dominoes[i].transform.eulerAngles = new Vector3(0, -angle * i, 0);

@@ -99,7 +99,7 @@ public class DominoScript : MonoBehaviour
     public void SetColor(int i)
     {
         // Out-of-range indexes are ignored, leaving color and material unchanged.
-        if(i < 0 || i >= DominoManager.dm.uiManager.cm.dominoMaterials.Length)
+        if(i < 1 || i > DominoManager.dm.uiManager.cm.dominoMaterials.Length)
         {
             return;
         }

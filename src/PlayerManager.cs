@@ -12,6 +12,8 @@ public class PlayerManager : MonoBehaviour
     void Start()
     {
         playerManager = this;
+        isPremium = PlayerPrefs.GetInt("premium", 0) == 1;
+        StartCoroutine(GetSettings());
 
         uid = PlayerPrefs.GetString("uid", "");
         if (uid.Equals(""))

@@ -76,9 +76,9 @@ public class SemicircleCreator : BaseCreator
             float startAngle = Mathf.Atan2(newPosition.z - startPosition.z, newPosition.x - startPosition.x) * Mathf.Rad2Deg;
             for (int i = 0; i < dominoes.Count; i++)
             {
-                // The arc is centred on the cursor point, the same as the full circle.
-                float x = Mathf.Cos(Mathf.Deg2Rad * (startAngle + angle * i)) * length + newPosition.x;
-                float z = Mathf.Sin(Mathf.Deg2Rad * (startAngle + angle * i)) * length + newPosition.z;
+                // The arc is centred on the press point, the same as the full circle.
+                float x = Mathf.Cos(Mathf.Deg2Rad * (startAngle + angle * i)) * length + startPosition.x;
+                float z = Mathf.Sin(Mathf.Deg2Rad * (startAngle + angle * i)) * length + startPosition.z;
 
                 dominoes[i].transform.position = new Vector3(x, DominoManager.dominoY, z);
                 dominoes[i].transform.eulerAngles = new Vector3(0, -startAngle - angle * i, 0);

@@ -1,9 +1,12 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
@@ -26,19 +29,26 @@ public abstract class GameTest : IDisposable
         Start();
     }
 
+    // The game's statics as a new process has them, before anything ran.
+    static readonly Dictionary<FieldInfo, object> firstValues = typeof(DominoManager).Assembly.GetTypes()
+        .Where(t => !t.IsGenericTypeDefinition)
+        .SelectMany(t =>
+        {
+            RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+            return t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+        })
+        .Where(f => !f.IsLiteral && !f.IsInitOnly)
+        .ToDictionary(f => f, f => f.GetValue(null));
+
     /// <summary>
-    /// A start of the game as a new process would make it: its statics back to their first values,
-    /// then the scene, and its first frame.
+    /// A start of the game as a new process would make it: its statics back to their first values
+    /// (a new empty list for a list), then the scene, and its first frame.
     /// </summary>
     protected void Start()
     {
-        foreach (Type type in typeof(DominoManager).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition))
+        foreach (KeyValuePair<FieldInfo, object> field in firstValues)
         {
-            foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Where(f => !f.IsLiteral && !f.IsInitOnly))
-            {
-                f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-            }
-            type.TypeInitializer?.Invoke(null, null);
+            field.Key.SetValue(null, field.Value is IList && !(field.Value is Array) ? Activator.CreateInstance(field.Key.FieldType) : field.Value);
         }
         Scene.Build();
         Play("frames 1");

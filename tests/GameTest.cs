@@ -72,7 +72,7 @@ public abstract class GameTest : IDisposable
         return dm.dominoesObject.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).ToArray();
     }
 
-    public void Dispose()
+    public virtual void Dispose()
     {
         UnityPurchasing.standInPays = false;
     }

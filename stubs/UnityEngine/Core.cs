@@ -336,6 +336,7 @@ namespace UnityEngine
 
         public static void Frame()
         {
+            frame++;
             List<MonoBehaviour> behaviours = Active<MonoBehaviour>().ToList();
             foreach (MonoBehaviour b in behaviours.Where(b => !b.enabledCalled))
             {
@@ -361,7 +362,6 @@ namespace UnityEngine
             Each(behaviours, b => Call(b, "LateUpdate"));
             EndOfFrame();
             Input.NextFrame();
-            frame++;
             Time.time = frame * Time.deltaTime;
         }
 

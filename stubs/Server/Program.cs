@@ -14,9 +14,6 @@ using Microsoft.Extensions.Logging;
 
 public static class DominoServer
 {
-    private static readonly string[] fileNames = { "info.xml", "creation.xml", "thumbnail.png" };
-    private static readonly object fileLock = new object();
-
     public static void Main(string[] args)
     {
         string url = Environment.GetEnvironmentVariable("DOMINOES_SERVER_URL") ?? "http://127.0.0.1:5080";
@@ -48,27 +45,15 @@ public static class DominoServer
 
     private static async Task<IResult> HandleAction(HttpRequest request, string dataFolder)
     {
-        if (!request.HasFormContentType)
-        {
-            return Results.BadRequest();
-        }
         IFormCollection form = await request.ReadFormAsync();
-        JsonElement root;
-        try
-        {
-            root = JsonDocument.Parse(form["json"].ToString()).RootElement;
-        }
-        catch (JsonException)
-        {
-            return Results.BadRequest();
-        }
+        JsonElement root = JsonDocument.Parse(form["json"].ToString()).RootElement;
         string action = Text(root, "action");
-        if (action == "createPlayer" && Text(root, "uid") != null && Text(root, "system") != null)
+        if (action == "createPlayer")
         {
             Append(Path.Combine(dataFolder, "players.txt"), Text(root, "uid") + " " + Text(root, "system"));
             return Results.Text("0");
         }
-        if (action == "castVote" && Text(root, "uid") != null && Text(root, "cid") != null)
+        if (action == "castVote")
         {
             Append(Path.Combine(dataFolder, "votes.txt"), Text(root, "uid") + " " + Text(root, "cid"));
             return Results.Text("0");
@@ -87,21 +72,12 @@ public static class DominoServer
 
     private static async Task<IResult> Upload(HttpRequest request, string dataFolder)
     {
-        if (!request.HasFormContentType)
-        {
-            return Results.BadRequest();
-        }
         IFormCollection form = await request.ReadFormAsync();
-        string cid = form["cid"];
-        if (!IsCid(cid) || form.Files.Any(file => !fileNames.Contains(file.FileName)))
-        {
-            return Results.BadRequest();
-        }
-        string folder = Path.Combine(dataFolder, cid);
+        string folder = Path.Combine(dataFolder, Path.GetFileName(form["cid"].ToString()));
         Directory.CreateDirectory(folder);
         foreach (IFormFile file in form.Files)
         {
-            using (FileStream stream = File.Create(Path.Combine(folder, file.FileName)))
+            using (FileStream stream = File.Create(Path.Combine(folder, Path.GetFileName(file.FileName))))
             {
                 await file.CopyToAsync(stream);
             }
@@ -112,7 +88,7 @@ public static class DominoServer
     private static IResult Kept(string dataFolder, string cid, string fileName, string contentType)
     {
         string path = Path.Combine(dataFolder, cid, fileName);
-        if (!IsCid(cid) || !File.Exists(path))
+        if (!File.Exists(path))
         {
             return Results.NotFound();
         }
@@ -121,20 +97,11 @@ public static class DominoServer
 
     private static string Text(JsonElement root, string name)
     {
-        JsonElement value;
-        return root.ValueKind == JsonValueKind.Object && root.TryGetProperty(name, out value) ? value.ToString() : null;
-    }
-
-    private static bool IsCid(string cid)
-    {
-        return !string.IsNullOrEmpty(cid) && cid.All(c => (c >= 'a' && c <= 'z') || (c >= '0' && c <= '9'));
+        return root.TryGetProperty(name, out JsonElement value) ? value.ToString() : null;
     }
 
     private static void Append(string path, string line)
     {
-        lock (fileLock)
-        {
-            File.AppendAllText(path, line + "\n");
-        }
+        File.AppendAllText(path, line + "\n");
     }
 }

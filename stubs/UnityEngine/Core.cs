@@ -57,11 +57,6 @@ namespace UnityEngine
         {
             return !(a == b);
         }
-
-        public static implicit operator bool(Object o)
-        {
-            return o != null;
-        }
     }
 
     public class GameObject : Object
@@ -319,7 +314,7 @@ namespace UnityEngine
             Application.isQuitRequested = false;
         }
 
-        public static IEnumerable<GameObject> All()
+        internal static IEnumerable<GameObject> All()
         {
             return roots.ToList().SelectMany(Tree);
         }

@@ -59,7 +59,8 @@ public static class Commands
                     Player.EndOfFrame();
                     break;
                 case "set":
-                    object field = Find(w[1]).GetType().GetField(w[2]).GetValue(Find(w[1]));
+                    Component holder = Find(w[1]);
+                    object field = holder.GetType().GetField(w[2]).GetValue(holder);
                     string value = string.Join(" ", w.Skip(3));
                     if (field is Slider slider)
                     {

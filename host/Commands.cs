@@ -52,15 +52,24 @@ public static class Commands
                     break;
                 case "call":
                     Component target = Find(w[1]);
+                    string type = target.GetType().Name;
+                    if (!Scene.shownComponents.Contains(type) && !Scene.buttons.Any(b => b.component == type && b.method == w[2] && GameObject.Find(b.sitsOn) != null))
+                    {
+                        throw new InvalidOperationException("no shown button runs " + type + "." + w[2]);
+                    }
                     string[] args = w.Skip(3).ToArray();
-                    MethodInfo method = target.GetType().GetMethods().First(m => m.Name == w[2] && m.GetParameters().Count(p => p.ParameterType != typeof(PointerEventData)) == args.Length);
+                    MethodInfo method = target.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance).First(m => m.Name == w[2] && m.GetParameters().Count(p => p.ParameterType != typeof(PointerEventData)) == args.Length);
                     int next = 0;
                     method.Invoke(target, method.GetParameters().Select(p => p.ParameterType == typeof(PointerEventData) ? new PointerEventData(EventSystem.current) : Convert.ChangeType(args[next++], p.ParameterType, CultureInfo.InvariantCulture)).ToArray());
                     Player.EndOfFrame();
                     break;
                 case "set":
                     Component holder = Find(w[1]);
-                    object field = holder.GetType().GetField(w[2]).GetValue(holder);
+                    Component field = (Component)holder.GetType().GetField(w[2]).GetValue(holder);
+                    if (!field.gameObject.activeInHierarchy)
+                    {
+                        throw new InvalidOperationException(w[2] + " is not shown");
+                    }
                     string value = string.Join(" ", w.Skip(3));
                     if (field is Slider slider)
                     {

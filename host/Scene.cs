@@ -19,6 +19,29 @@ public static class Scene
         new Color(1, 0.9f, 0), new Color(0.1f, 0.7f, 0.2f), new Color(0.1f, 0.3f, 0.9f), new Color(0.5f, 0.2f, 0.7f)
     };
 
+    /// <summary>
+    /// The buttons' wiring: the object each button sits on, and the component method its click
+    /// runs. The components inside a dialog or a list entry are reached whenever it is shown.
+    /// </summary>
+    public static readonly (string sitsOn, string component, string method)[] buttons =
+    {
+        ("UI", "UIManager", "SelectTool"), ("UI", "UIManager", "Undo"), ("UI", "UIManager", "Redo"), ("UI", "UIManager", "Reset"),
+        ("UI", "DialogManager", "ShowNewDialog"), ("UI", "DialogManager", "ShowOpenDialog"), ("UI", "DialogManager", "ShowSaveDialog"),
+        ("UI", "DialogManager", "ShowTrashDialog"), ("UI", "DialogManager", "ShowPlacesDialog"), ("UI", "DialogManager", "ShowSettingsDialog"),
+        ("UI", "DialogManager", "ShowHelpDialog"), ("UI", "DialogManager", "GotoTelrivia"), ("UI", "DialogManager", "GotoTwitter"),
+        ("UI", "ColorManager", "ShowColors"), ("UI", "ColorManager", "SelectColor"),
+        ("UI", "SimpleCameraController", "SetDirection"), ("UI", "SimpleCameraController", "UnsetDirection"),
+        ("Context Panel", "UIManager", "Move"), ("Context Panel", "UIManager", "Rotate"), ("Context Panel", "UIManager", "Flip"), ("Context Panel", "UIManager", "Delete"),
+        ("New Dialog", "UIManager", "New"), ("Save Dialog", "DialogManager", "SaveDialog"), ("Save New Dialog", "DialogManager", "SaveNewDialog"),
+        ("Trash Dialog", "DialogManager", "TrashDialog"), ("Places Dialog", "DialogManager", "PlacesDialog"), ("Places Dialog", "DialogManager", "HidePlacesDialog"),
+        ("Settings Dialog", "DialogManager", "HideSettingsDialog"), ("Messages Dialog", "DialogManager", "HideMessagesDialog"),
+        ("Upgrade Dialog", "DialogManager", "HideUpgradeDialog"), ("Upgrade Dialog", "DialogManager", "Upgrade"), ("Upgrade Dialog", "StoreManager", "BuyUpgrade"),
+        ("Help Dialog", "DialogManager", "GotoYoutube"),
+        ("Open Dialog", "FileDialog", "SelectCreations"), ("Pages", "FileDialog", "Page"), ("Open Dialog", "FileDialog", "Close")
+    };
+
+    public static readonly string[] shownComponents = { "SettingsDialog", "HelpDialog", "UICreation" };
+
     public static void Build()
     {
         Player.NewScene();

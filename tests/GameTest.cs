@@ -62,6 +62,17 @@ public abstract class GameTest : IDisposable
         }
     }
 
+    /// <summary>
+    /// Makes the player premium as a player does: the store pays this once, and the upgrade is
+    /// bought from the upgrade dialog that Save shows a free player.
+    /// </summary>
+    protected static void BuyUpgrade()
+    {
+        UnityPurchasing.standInPays = true;
+        Play("call DialogManager ShowSaveDialog", "call StoreManager BuyUpgrade", "call DialogManager HideMessagesDialog");
+        UnityPurchasing.standInPays = false;
+    }
+
     protected static DominoManager dm
     {
         get { return DominoManager.dm; }

@@ -21,23 +21,17 @@ public class LocalTests : GameTest
     }
 
     [Fact]
-    public void SaveIsForPremiumPlayersAndNotForOnlineCreations()
+    public void SaveIsForPremiumPlayers()
     {
         Play("call DialogManager ShowSaveDialog");
         Assert.Equal("Saving is not enabled in this version.", dialogs.textReason.text);
-        Assert.False(dialogs.saveNewDialog.activeSelf);
-
-        PlayerManager.SetPremium();
-        CreationManager.isOnline = true;
-        Play("call DialogManager ShowSaveDialog");
-        Assert.Equal("You can't save an online creation.", dialogs.textMessage.text);
         Assert.False(dialogs.saveNewDialog.activeSelf);
     }
 
     [Fact]
     public void SaveNewWritesTheCreationWithAThumbnailAndSavingAgainRewritesIt()
     {
-        PlayerManager.SetPremium();
+        BuyUpgrade();
         Click(640, 360);
         Play("call ColorManager SelectColor 3");
         Click(640, 200);
@@ -68,15 +62,15 @@ public class LocalTests : GameTest
     [Fact]
     public void OpenListsNewestFirstLoadsAnEntryInItsPlaceAndDeletesAnother()
     {
-        PlayerManager.SetPremium();
+        BuyUpgrade();
         Click(640, 360);
         SaveNew("First");
         string first = CreationManager.info.cid;
-        Play("call UIManager New 1", "call DialogManager PlacesDialog 1");
+        Play("call DialogManager ShowNewDialog", "call UIManager New 1", "call DialogManager ShowPlacesDialog", "call DialogManager PlacesDialog 1");
         Click(640, 200);
         Vector3 placed = Dominoes()[0].position;
         SaveNew("Second");
-        Play("call UIManager New 1", "call DialogManager PlacesDialog 0", "call ColorManager SelectColor 1");
+        Play("call DialogManager ShowNewDialog", "call UIManager New 1", "call DialogManager ShowPlacesDialog", "call DialogManager PlacesDialog 0", "call ColorManager SelectColor 1");
 
         Play("call DialogManager ShowOpenDialog");
         Assert.Equal("Second, First", string.Join(", ", dialogs.fileDialog.myContentPanel.transform.Cast<Transform>().Select(t => t.GetComponent<UICreation>().textName.text)));
@@ -104,13 +98,13 @@ public class LocalTests : GameTest
         Assert.Equal("This place is not available.", dialogs.textReason.text);
         Assert.Equal(0, DominoManager.place);
 
-        PlayerManager.SetPremium();
-        Play("call DialogManager PlacesDialog 2");
+        BuyUpgrade();
+        Play("call DialogManager ShowPlacesDialog", "call DialogManager PlacesDialog 2");
         Assert.Equal(new[] { false, false, true }, dm.placeObjects.Select(p => p.activeSelf));
         Assert.Equal(new Vector3(0, 6.26f, -14), dm.thumbnailCamera.transform.position);
         Play("key W", "frames 600");
         Assert.Equal(14.95f, Camera.main.transform.position.z, 2);
-        Play("call DialogManager PlacesDialog 0", "frames 120");
+        Play("call DialogManager ShowPlacesDialog", "call DialogManager PlacesDialog 0", "frames 120");
         Assert.Equal(4.95f, Camera.main.transform.position.z, 2);
     }
 
@@ -178,8 +172,10 @@ public class LocalTests : GameTest
     [Fact]
     public void TheScreenshotKeyWritesA200By200Png()
     {
+        string directory = Directory.GetCurrentDirectory();
         Directory.SetCurrentDirectory(data);
         Play("key P", "frames 1");
+        Directory.SetCurrentDirectory(directory);
         Texture2D shot = new Texture2D(1, 1);
         Assert.True(shot.LoadImage(File.ReadAllBytes(data + "/0.png")));
         Assert.Equal(200, shot.width);

@@ -27,7 +27,7 @@ public class ServerTests : GameTest
 
     string ShareCastle()
     {
-        PlayerManager.SetPremium();
+        BuyUpgrade();
         Play("mouse 640 360", "press", "frames 1", "release", "frames 1");
         Play("call DialogManager ShowSaveDialog", "set DialogManager inputName Castle", "set DialogManager inputShared true", "call DialogManager SaveNewDialog 1", "frames 1");
         return CreationManager.info.cid;
@@ -80,7 +80,7 @@ public class ServerTests : GameTest
                 File.Copy(file, serverData + "/copy" + i + "/" + Path.GetFileName(file));
             }
         }
-        Play("call UIManager New 1");
+        Play("call DialogManager ShowNewDialog", "call UIManager New 1");
         UICreation[] entries = OpenOnline();
         Assert.Equal(12, entries.Length);
         Assert.Equal(200, entries[11].imageThumbnail.sprite.texture.width);
@@ -98,7 +98,7 @@ public class ServerTests : GameTest
         Assert.True(CreationManager.isOnline);
         Play("call DialogManager ShowSaveDialog");
         Assert.Equal("You can't save an online creation.", dm.uiManager.dialogManager.textMessage.text);
-        Play("call UIManager New 1");
+        Play("call DialogManager ShowNewDialog", "call UIManager New 1");
         Assert.False(CreationManager.isOnline);
     }
 

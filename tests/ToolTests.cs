@@ -106,7 +106,7 @@ public class ToolTests : GameTest
         Assert.Equal(5, Dominoes().Length);
         Assert.Equal("Creation: New creation, Dominoes: 5", dm.uiManager.infoText.text);
 
-        PlayerManager.SetPremium();
+        BuyUpgrade();
         Play("drag 540 300 740 300 9", "frames 5");
         Assert.Equal(5 + (int)(Vector3.Distance(Table(540, 300), Table(740, 300)) / DominoManager.dominoDistance) + 1, Dominoes().Length);
     }

@@ -29,12 +29,23 @@ public class UpgradeTests : GameTest
     }
 
     [Fact]
+    public void AClickReachesOnlyAShownButtonSoNothingElseMakesPremiumSwitchesPlacesOrSaves()
+    {
+        Play("frames 400", "call PlayerManager SetPremium", "call DominoManager SwitchPlaces 2", "set DialogManager inputName Free", "call DialogManager SaveNewDialog 1");
+        Assert.False(PlayerManager.isPremium);
+        Assert.Equal(0, DominoManager.place);
+        Assert.False(File.Exists(data + "/creations.xml"));
+        Start();
+        Assert.False(PlayerManager.isPremium);
+    }
+
+    [Fact]
     public void TheUpgradeAndLinkButtonsOpenTheirAddresses()
     {
         TextWriter console = Console.Out;
         StringWriter output = new StringWriter();
         Console.SetOut(output);
-        Play("call DialogManager Upgrade", "call DialogManager GotoTelrivia", "call DialogManager GotoTwitter", "call DialogManager GotoYoutube");
+        Play("call DialogManager ShowSaveDialog", "call DialogManager Upgrade", "call DialogManager GotoTelrivia", "call DialogManager GotoTwitter", "call DialogManager ShowHelpDialog", "call DialogManager GotoYoutube");
         Console.SetOut(console);
         Assert.Contains("OpenURL: https://www.apps.example/dominoes", output.ToString());
         Assert.Contains("OpenURL: http://www.apps.example/", output.ToString());

@@ -45,6 +45,7 @@ public class CameraCapture : MonoBehaviour
         Destroy(activeRenderTexture);
 
         byte[] bytes = image.EncodeToPNG();
+        Destroy(image);
         string filename = path;
 
         System.IO.File.WriteAllBytes(filename, bytes);

@@ -190,9 +190,9 @@ public class DominoManager : MonoBehaviour
             if (x != null)
             {
                 print("Angles: " + x.transform.eulerAngles);
-                // Tilted dominoes, with a pitch over 10 degrees, are treated as already fallen and
-                // ignored.
-                if (x.transform.eulerAngles.x > 10)
+                // Tilted dominoes, with a pitch over 10 degrees either way, are treated as already
+                // fallen and ignored.
+                if (x.transform.eulerAngles.x > 10 && x.transform.eulerAngles.x < 350)
                 {
                     return;
                 }

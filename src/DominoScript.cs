@@ -22,12 +22,12 @@ public class DominoScript : MonoBehaviour
             state = new DominoState();
         }
 
-        SaveState();
-
         if (color == -1)
         {
             SetColor();
         }
+
+        SaveState();
     }
 
     // Update is called once per frame
@@ -72,6 +72,7 @@ public class DominoScript : MonoBehaviour
         transform.position = state.position;
         transform.eulerAngles = state.eulerAngles;
         color = state.color;
+        SetColor(color);
     }
 
     public void Topple()

@@ -130,7 +130,11 @@ public class StateManager
     {
         foreach(GameObject go in states[ind].gameObjects)
         {
-            GameObject.Destroy(go);
+            // An undone delete's objects are back in the scene, so only an add's objects go.
+            if (states[ind].stateType == State.StateType.Add)
+            {
+                GameObject.Destroy(go);
+            }
         }
     }
 

@@ -33,6 +33,7 @@ public class XMLHelper : MonoBehaviour
             xmlData = www.downloadHandler.text;
             XMLUtility.LoadOnlineCreation(xmlData);
         }
+        www.Dispose();
     }
 
     IEnumerator Upload(string cid)
@@ -64,5 +65,6 @@ public class XMLHelper : MonoBehaviour
             Debug.Log("Form upload complete!");
             
         }
+        www.Dispose();
     }
 }

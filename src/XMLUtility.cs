@@ -17,10 +17,11 @@ public class XMLUtility
 
     static public T Deserialize<T>(string path) {
         var serializer = new XmlSerializer(typeof(T));
-        var stream = new FileStream(path, FileMode.Open);
         T result;
-        result = (T)serializer.Deserialize(stream);
-        stream.Close();
+        using (var stream = new FileStream(path, FileMode.Open))
+        {
+            result = (T)serializer.Deserialize(stream);
+        }
 
         return result;
     }

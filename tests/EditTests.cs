@@ -98,7 +98,8 @@ public class EditTests : GameTest
         Click(640, 360);
         Assert.Equal(new Vector3(0, 10, 0), toppler.position);
 
-        domino.eulerAngles = Vector3.zero;
+        // A tiny backward pitch reads near 360 degrees, and the domino still stands.
+        domino.eulerAngles = new Vector3(-0.5f, 0, 0);
         Play("mouse 640 360", "press", "frames 1");
         Assert.True(Vector3.Distance(domino.position + new Vector3(0, 0.02f, -0.0125f), toppler.position) < 0.002f);
         Assert.Equal(domino.eulerAngles, toppler.eulerAngles);
@@ -135,19 +136,25 @@ public class EditTests : GameTest
         Assert.False(second.activeSelf);
         Assert.Equal(1f, icons[0].color.a);
         Assert.Equal(150 / 255f, icons[1].color.a);
+
+        // A new placement after an undone deletion keeps the domino that came back.
+        Play("call UIManager Undo", "call UIManager SelectTool 2");
+        Click(640, 280);
+        Assert.Equal(3, Dominoes().Length);
     }
 
     [Fact]
-    public void ResetStandsEveryDominoBackInItsSavedPose()
+    public void ResetStandsEveryDominoBackInItsSavedPoseAndColour()
     {
-        Click(640, 360);
-        Transform domino = Dominoes()[0];
+        Transform domino = PlaceAndSelect();
         Vector3 placed = domino.position;
+        Play("call ColorManager SelectColor 3");
         domino.position = new Vector3(0.1f, 0.005f, 0.2f);
         domino.eulerAngles = new Vector3(90, 30, 0);
         Play("call UIManager Reset");
         Assert.Equal(placed, domino.position);
         Assert.Equal(Vector3.zero, domino.eulerAngles);
+        Assert.Equal("Color 8", domino.GetComponent<MeshRenderer>().material.name);
     }
 
     [Fact]

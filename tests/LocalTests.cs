@@ -89,6 +89,12 @@ public class LocalTests : GameTest
         Assert.Single(dialogs.fileDialog.myContentPanel.transform);
         Play("call FileDialog Close");
         Assert.False(dialogs.openDialog.activeSelf);
+
+        // A domino stored with no colour is shown in the selected one, and saved in it.
+        string file = data + "/" + CreationManager.info.cid + "/creation.xml";
+        File.WriteAllText(file, File.ReadAllText(file).Replace("<color>8</color>", "<color>-1</color>"));
+        Play("call DialogManager ShowOpenDialog", "call UICreation#0 OnPointerClick", "frames 1", "call DialogManager ShowSaveDialog", "call DialogManager SaveDialog 1");
+        Assert.Equal(1, XMLUtility.Deserialize<XMLCreation>(file).dominoes.Single().color);
     }
 
     [Fact]

@@ -252,7 +252,7 @@ namespace Telrivia
         {
             Vector2 lookRotationPos = Vector2.zero;
 
-            return new Vector2(Input.GetAxis("Mouse X"), Input.GetAxis("Mouse Y")) * cameraSensitivity;
+            return new Vector2(Input.GetAxis("Mouse X"), -Input.GetAxis("Mouse Y")) * cameraSensitivity;
 
         }
 

@@ -109,7 +109,7 @@ public class CircleCreator : BaseCreator
 
     void AddDomino(Vector3 point)
     {
-        GameObject domino = (GameObject)GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/Domino"), point, Quaternion.identity);
+        GameObject domino = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/Domino"), point, Quaternion.identity);
         domino.transform.parent = GameObject.Find("Dominoes").transform;
         // Kinematic while dragging so the preview dominoes do not fall or push each other.
         domino.GetComponent<Rigidbody>().isKinematic = true;

@@ -46,7 +46,7 @@ public class FreehandCreator : BaseCreator
     void AddDomino()
     {
         Vector3 spawnPosition = DominoManager.CastRay(Input.mousePosition);
-        GameObject domino = (GameObject)GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/Domino"), spawnPosition, Quaternion.identity);
+        GameObject domino = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/Domino"), spawnPosition, Quaternion.identity);
         domino.transform.parent = GameObject.Find("Dominoes").transform;
         currentDomino = domino;
         currentPosition = currentDomino.transform.position;

@@ -98,7 +98,7 @@ public class LineCreator : BaseCreator
     void AddDomino(Vector3 point)
     {
         //Instantiate() the domino object at the desired coordinates.
-        GameObject domino = (GameObject)GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/Domino"), point, Quaternion.identity);
+        GameObject domino = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/Domino"), point, Quaternion.identity);
         domino.transform.parent = GameObject.Find("Dominoes").transform;
         // Kinematic while dragging so the preview dominoes do not fall.
         domino.GetComponent<Rigidbody>().isKinematic = true;

@@ -104,7 +104,7 @@ public class SemicircleCreator : BaseCreator
 
     void AddDomino(Vector3 point)
     {
-        GameObject domino = (GameObject)GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/Domino"), point, Quaternion.identity);
+        GameObject domino = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/Domino"), point, Quaternion.identity);
         domino.transform.parent = GameObject.Find("Dominoes").transform;
         // Kinematic while dragging so the domino does not fall.
         domino.GetComponent<Rigidbody>().isKinematic = true;

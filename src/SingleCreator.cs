@@ -44,7 +44,7 @@ public class SingleCreator : BaseCreator
     void AddDomino()
     {
         Vector3 spawnPosition = DominoManager.CastRay(Input.mousePosition);
-        GameObject domino = (GameObject)Object.Instantiate(Resources.Load<GameObject>("Prefabs/Domino"), spawnPosition, Quaternion.identity);
+        GameObject domino = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Domino"), spawnPosition, Quaternion.identity);
         domino.transform.parent = GameObject.Find("Dominoes").transform;
         currentDomino = domino;
         currentPosition = currentDomino.transform.position;

@@ -46,10 +46,9 @@ public class CameraCapture : MonoBehaviour
 
         byte[] bytes = image.EncodeToPNG();
         Destroy(image);
-        string filename = path;
 
-        System.IO.File.WriteAllBytes(filename, bytes);
-        Debug.Log(string.Format("Took screenshot to: {0}", filename));
+        System.IO.File.WriteAllBytes(path, bytes);
+        Debug.Log(string.Format("Took screenshot to: {0}", path));
         fileCounter++;
     }
 }

@@ -28,7 +28,7 @@ public class XMLUtility
 
     public static T DeserializeText<T>(string text)
     {
-        System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(typeof(T));
+        XmlSerializer serializer = new XmlSerializer(typeof(T));
         TextReader reader = new StringReader(text);
         XmlReaderSettings settings = new XmlReaderSettings();
         // Text from the server is read with DTDs refused and no resolver, so it can't pull in
@@ -49,7 +49,7 @@ public class XMLUtility
         // CreationManager.info and its cid must be set, because the cid names the folder.
         string cid = CreationManager.info.cid;
 
-        DirectoryInfo dir = Directory.CreateDirectory(Application.persistentDataPath + "/" + cid);
+        Directory.CreateDirectory(Application.persistentDataPath + "/" + cid);
         Serialize(CreationManager.info, Application.persistentDataPath + "/" + cid + "/info.xml");
 
         XMLCreation xmlCreation = new XMLCreation();

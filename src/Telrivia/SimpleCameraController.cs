@@ -250,8 +250,6 @@ namespace Telrivia
 
         Vector2 GetInputLookRotation()
         {
-            Vector2 lookRotationPos = Vector2.zero;
-
             return new Vector2(Input.GetAxis("Mouse X"), -Input.GetAxis("Mouse Y")) * cameraSensitivity;
 
         }

@@ -85,11 +85,11 @@ public class FileDialog : MonoBehaviour
 
         for (int i = start, n = start + 12; (i < n && i < onlineCreations.creations.Length); i++)
         {
-            Creation com = onlineCreations.creations[i];
+            Creation creation = onlineCreations.creations[i];
             UICreation uci = Instantiate(Resources.Load<GameObject>("Prefabs/UICreation"), onlineContentPanel.transform).GetComponent<UICreation>();
             uci.isOnline = true;
-            uci.cid = com.cid;
-            uci.textName.text = com.name;
+            uci.cid = creation.cid;
+            uci.textName.text = creation.name;
             uci.LoadOnlineSprite();
         }
     }

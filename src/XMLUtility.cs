@@ -80,8 +80,8 @@ public class XMLUtility
         //Upload if shared
         if (CreationManager.info.isShared)
         {
-            XMLHelper upper = GameObject.Find("XML Loader").GetComponent<XMLHelper>();
-            upper.UploadCreation(cid);
+            XMLHelper helper = GameObject.Find("XML Loader").GetComponent<XMLHelper>();
+            helper.UploadCreation(cid);
         }
     }
 
